@@ -57,6 +57,15 @@ public class ItemBehaviours : MonoBehaviour {
         savedRotation = transform.rotation;
     }
 
+    /// <summary>
+    /// Swings the item about its up axis at limit degrees per second, turning back once it is limit
+    /// degrees from the noted rotation.
+    /// </summary>
     public void rotate(float limit){
+        float angle = Mathf.DeltaAngle(savedRotation.eulerAngles.y, transform.eulerAngles.y);
+        if(Mathf.Abs(angle) >= limit){
+            dir_goingRight = angle < 0;
+        }
+        transform.Rotate(Vector3.up, (dir_goingRight ? limit : -limit) * Time.deltaTime);
     }
 }

@@ -74,6 +74,8 @@ public class Pathfinder : MonoBehaviour {
 			}
 		}
 
+		GameDataManager.INSTANCE.getData().path = currentPath;
+
 		transform.position = currentNode.transform.position;
 		StartCoroutine("travelToTarget");
 	}

@@ -35,6 +35,7 @@ public class PlayerManager : MonoBehaviour {
 		equippedWeaponPrefab = GameDataManager.INSTANCE.GetCurrentWeaponPrefab();
 		equippedWeaponInstance = ((GameObject)Instantiate(equippedWeaponPrefab.gameObject, weaponSpawnLocation.position, weaponSpawnLocation.rotation)).GetComponent<WeaponManager>();
 		equippedWeaponInstance.transform.SetParent(weaponSpawnLocation.transform);
+		equippedWeaponInstance.setDamageMultiplier(1);
 	}
 
 	public void ActivateWeapon() {

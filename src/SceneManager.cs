@@ -163,6 +163,7 @@ public class SceneManager : MonoBehaviour {
     }
     
     public void AddCogs(int amount) {
+        GameDataManager.INSTANCE.addCogs(amount);
     }
 
     public void setCogText(Text text) {
