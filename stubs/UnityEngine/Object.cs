@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine {
     /// <summary>A destroyed object compares equal to null, as in the engine.</summary>
@@ -27,6 +28,11 @@ namespace UnityEngine {
         public static Object Instantiate(Object original) { return Host.Instantiate(original, false, Vector3.zero, Quaternion.identity); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Host.Instantiate(original, true, position, rotation); }
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
+
+        /// <summary>The components of that type on active objects in the scene.</summary>
+        public static T[] FindObjectsOfType<T>() where T : Object {
+            return Host.objects.Where(go => go.inScene && go.activeInHierarchy).SelectMany(go => go.components).OfType<T>().Where(c => !c.destroyed).ToArray();
+        }
 
         /// <summary>Takes effect at the end of the frame.</summary>
         public static void Destroy(Object obj) { Host.Destroy(obj, false); }
