@@ -1,0 +1,72 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Each test starts from a cleared scene, cleared prefs and the default camera mode.</summary>
+public abstract class SceneTest {
+    protected SceneTest() {
+        Host.Clear();
+        CameraModeManager.cameraMode = CameraModeManager.CameraMode.Swipe;
+        CameraModeManager.stereoEffect = -1;
+    }
+
+    protected static T Add<T>(string name = "object") where T : Component {
+        return new GameObject(name).AddComponent<T>();
+    }
+
+    /// <summary>An object whose components wake only when it is activated, once their fields are set.</summary>
+    protected static GameObject Inactive(string name) {
+        GameObject go = new GameObject(name);
+        go.SetActive(false);
+        return go;
+    }
+
+    /// <summary>Sets a serialized field, as the inspector does.</summary>
+    protected static void Set(object target, string field, object value) {
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+    }
+
+    protected static string Log(Action action) {
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        try {
+            action();
+        } finally {
+            Console.SetOut(console);
+        }
+        return log.ToString();
+    }
+
+    protected static float Status(Material material) {
+        return material.GetFloat("_StatusPercent");
+    }
+
+    /// <summary>The round scene, started; the traveller stays on its first node unless it travels.</summary>
+    protected static RoundScene Round(bool travel = false) {
+        RoundScene round = new RoundScene();
+        if (!travel) {
+            round.traveller.globalSpeed = 0;
+        }
+        round.Start();
+        Host.Frame();
+        return round;
+    }
+
+    /// <summary>Turns the gaze to the nearest living drone, as the player would.</summary>
+    protected static void Aim(RoundScene round) {
+        Transform eye = round.gaze.transform;
+        DroneController target = UnityEngine.Object.FindObjectsOfType<DroneController>()
+            .Where(d => d.checkIsAlive() && d.GetComponent<Collider>().enabled)
+            .OrderBy(d => Vector3.Distance(d.transform.position, eye.position)).FirstOrDefault();
+        if (target != null) {
+            eye.rotation = Quaternion.LookRotation(target.transform.position - eye.position);
+        }
+    }
+}
