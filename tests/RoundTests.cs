@@ -199,7 +199,7 @@ public class RoundTests : SceneTest {
         int pops = 0;
         float shields = 1;
         for (int frame = 0; frame < 1800 && !complete; frame++) {
-            Aim(round);
+            round.AimAtNearestDrone();
             Host.Frame();
             pops += Object.FindObjectsOfType<ScoreFX>().Count(p => p.scoreFrontText.text != "");
             shields = System.Math.Min(shields, Status(round.hud.playerShields));

@@ -1,9 +1,7 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Reflection;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -57,16 +55,5 @@ public abstract class SceneTest {
         round.Start();
         Host.Frame();
         return round;
-    }
-
-    /// <summary>Turns the gaze to the nearest living drone, as the player would.</summary>
-    protected static void Aim(RoundScene round) {
-        Transform eye = round.gaze.transform;
-        DroneController target = UnityEngine.Object.FindObjectsOfType<DroneController>()
-            .Where(d => d.checkIsAlive() && d.GetComponent<Collider>().enabled)
-            .OrderBy(d => Vector3.Distance(d.transform.position, eye.position)).FirstOrDefault();
-        if (target != null) {
-            eye.rotation = Quaternion.LookRotation(target.transform.position - eye.position);
-        }
     }
 }

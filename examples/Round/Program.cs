@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -19,15 +18,11 @@ static class Program {
 
         HashSet<ScoreFX> shown = new HashSet<ScoreFX>();
         bool died = false;
-        Transform eye = round.gaze.transform;
         while (Application.loadedLevelName != "MainMenu") {
-            DroneController target = UnityEngine.Object.FindObjectsOfType<DroneController>()
-                .Where(d => d.checkIsAlive() && d.GetComponent<Collider>().enabled)
-                .OrderBy(d => Vector3.Distance(d.transform.position, eye.position)).FirstOrDefault();
-            if (Time.time >= 60f) {
-                eye.rotation = Quaternion.LookRotation(Vector3.up);
-            } else if (target != null) {
-                eye.rotation = Quaternion.LookRotation(target.transform.position - eye.position);
+            if (Time.time < 60f) {
+                round.AimAtNearestDrone();
+            } else {
+                round.gaze.transform.rotation = Quaternion.LookRotation(Vector3.up);
             }
 
             Host.Frame();

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -132,6 +133,17 @@ public class RoundScene {
     public void Start() {
         foreach (GameObject root in roots) {
             root.SetActive(true);
+        }
+    }
+
+    /// <summary>Turns the gaze to the nearest living drone, as the player would.</summary>
+    public void AimAtNearestDrone() {
+        Transform eye = gaze.transform;
+        DroneController target = Object.FindObjectsOfType<DroneController>()
+            .Where(d => d.checkIsAlive() && d.GetComponent<Collider>().enabled)
+            .OrderBy(d => Vector3.Distance(d.transform.position, eye.position)).FirstOrDefault();
+        if (target != null) {
+            eye.rotation = Quaternion.LookRotation(target.transform.position - eye.position);
         }
     }
 

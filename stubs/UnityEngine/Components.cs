@@ -119,7 +119,6 @@ namespace UnityEngine {
     public struct RaycastHit {
         public Collider collider;
         public float distance;
-        public Vector3 point;
         public Transform transform { get { return collider.transform; } }
     }
 
@@ -137,7 +136,7 @@ namespace UnityEngine {
                     float near = 0f, far = maxDistance;
                     if (Slab(origin.x, d.x, center.x, half.x, ref near, ref far) && Slab(origin.y, d.y, center.y, half.y, ref near, ref far)
                         && Slab(origin.z, d.z, center.z, half.z, ref near, ref far) && near > 0f && near <= hitInfo.distance) {
-                        hitInfo = new RaycastHit { collider = collider, distance = near, point = origin + d * near };
+                        hitInfo = new RaycastHit { collider = collider, distance = near };
                     }
                 }
             }

@@ -64,7 +64,6 @@ namespace UnityEngine {
             foreach (AsyncOperation op in loading.Where(op => op.allowSceneActivation).ToList()) {
                 loading.Remove(op);
                 op.progress = 1f;
-                op.isDone = true;
                 levelToLoad = op.level;
             }
             if (levelToLoad != null) {

@@ -12,18 +12,17 @@ namespace UnityEngine {
         public static float timeScale { get; set; } = 1f;
     }
 
-    public enum ScreenOrientation { Portrait, LandscapeLeft, LandscapeRight }
+    public enum ScreenOrientation { LandscapeLeft }
 
     public static class Screen {
         public static int height = 1920;
         public static ScreenOrientation orientation;
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-    public enum KeyCode { None, Escape }
+    public enum TouchPhase { Began }
+    public enum KeyCode { Escape }
 
     public struct Touch {
-        public int fingerId;
         public Vector2 position;
         public TouchPhase phase;
     }
@@ -40,7 +39,6 @@ namespace UnityEngine {
     public class AsyncOperation : YieldInstruction {
         internal string level;
         public float progress { get; internal set; }
-        public bool isDone { get; internal set; }
         public bool allowSceneActivation { get; set; } = true;
     }
 
