@@ -46,8 +46,6 @@ public class GazeTests : SceneTest {
         gaze.OnHit.AddListener(() => looked = true);
         ProgressBarManager bar;
         DestructableBehaviour button = Button(2, out bar);
-        bool spawned = false;
-        button.OnSpawn.AddListener(() => spawned = true);
         button.OnDestruction.AddListener(() => button.LoadLevel("Store"));
         Assert.Equal("VR_GUI", button.tag);
 
