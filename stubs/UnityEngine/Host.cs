@@ -16,7 +16,7 @@ namespace UnityEngine {
         internal static readonly List<AsyncOperation> loading = new List<AsyncOperation>();
         internal static string levelToLoad;
         static readonly List<Object> doomed = new List<Object>();
-        static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
         static int frame, pass;
 
         internal class Invocation {
@@ -119,7 +119,7 @@ namespace UnityEngine {
 
         /// <summary>A method of any visibility, declared on the type or a base type below the engine's.</summary>
         internal static MethodInfo Find(Type type, string name, int parameters) {
-            string key = type.FullName + "." + name + "/" + parameters;
+            (Type, string, int) key = (type, name, parameters);
             MethodInfo found;
             if (methods.TryGetValue(key, out found)) return found;
             for (Type t = type; found == null && t != typeof(MonoBehaviour) && t != typeof(Object); t = t.BaseType) {
