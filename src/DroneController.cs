@@ -71,6 +71,7 @@ public class DroneController : MonoBehaviour {
     public void StopAttacking() {
         CancelInvoke("autoAttack");
         CancelInvoke("attack");
+        CancelInvoke("spawn");
     }
 
     public void despawn(AudioClip clip) {

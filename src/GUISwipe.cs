@@ -107,6 +107,8 @@ public class GUISwipe : MonoBehaviour, IPointerUpHandler, IPointerDownHandler, I
 
         // A new drag takes over from any snap still in flight.
         StopAllCoroutines();
+        // The first step of the flick is measured from here.
+        lastY = InputY;
 
         if (OnSinglePage) {
 			InitializeDrag();

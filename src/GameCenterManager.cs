@@ -14,10 +14,9 @@ using UnityEngine.Events;
 public class GameCenterManager : MonoBehaviour {
 
 	/// <summary>
-	/// Placeholder leaderboard key passed to every Social.ReportScore call here; scores only land
-	/// on a board once this holds a real ID from the game service console.
+	/// Leaderboard key passed to every Social.ReportScore call here: the board HighscoreLoader reads.
 	/// </summary>
-	private static string LEADERBOARD_METRO_HIGH_ID = "YOUR_LEADERBOARD_ID";
+	private static string LEADERBOARD_METRO_HIGH_ID = "grp.02102016";
 
 	private static bool authenticated = false;
 	/// <summary>

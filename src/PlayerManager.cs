@@ -88,9 +88,8 @@ public class PlayerManager : MonoBehaviour {
 			}
 			
 			if(damageTaken > totalShieldHealth) {
-				// Overflow past the shield is added as totalShieldHealth minus damageTaken, a
-				// negative amount.
-				trueDamageTaken += totalShieldHealth - damageTaken;
+				// Only the overflow past the shield goes on to health below.
+				damageDelta = damageTaken - totalShieldHealth;
 				damageTaken = totalShieldHealth;
 				// Once the shield breaks, all further damage goes to health until the regeneration
 				// timer raises it again.
@@ -113,7 +112,7 @@ public class PlayerManager : MonoBehaviour {
 		// Damage gathered between frames is applied once per frame and then cleared.
 		damageDelta = 0;
 
-		currentHealth = trueDamageTaken;
+		currentHealth = totalPlayerHealth - trueDamageTaken;
 
 		// playerDied makes PlayerIsDead fire only once.
 		if (trueDamageTaken / totalPlayerHealth >= 1 && !playerDied) {

@@ -20,9 +20,8 @@ public class Raycaster : MonoBehaviour {
         if (!blockInput && Physics.Raycast(transform.position, transform.TransformDirection(Vector3.forward), out hit, 1000.0f)) {
             if (hit.transform.CompareTag(tagToUse))
             {
-                // Sends the fixed name "onHit" rather than messageToSend, and fires every frame
-                // the gaze stays on the target.
-                hit.transform.SendMessage("onHit");
+                // Fires every frame the gaze stays on the target.
+                hit.transform.SendMessage(messageToSend);
                 OnHit.Invoke();
             }
         }

@@ -396,6 +396,9 @@ public class SceneManager : MonoBehaviour {
         GameDataManager.INSTANCE.addCogs(cogsEarnedThisRound);
         GameDataManager.INSTANCE.saveCogs();
         GameDataManager.INSTANCE.saveGameData(playerScore, killCount, timeElapsed, healthRem);
+        if(GameCenterManager.instance != null){
+            GameCenterManager.instance.SaveScore(playerScore);
+        }
         GameDataManager.INSTANCE.debugData();
         hudManager.resetMaterialSettings();
         // Frees assets from this round before the menu scene loads.

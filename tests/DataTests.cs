@@ -14,7 +14,7 @@ public class DataTests : SceneTest {
             data.weaponLibrary.Add(new GameDataManager.PlayerWeapon { name = name, weaponManager = Add<WeaponManager>(name) });
         }
         bot = Add<DroneController>("bot");
-        bot.skinableElements = new[] { Add<Renderer>() };
+        bot.skinableElements = new[] { bot.gameObject.AddComponent<Renderer>() };
         data.skinLibrary.Add(new GameDataManager.BotSkinSet { skinName = "Default", botSkinSet = new[] { new GameDataManager.BotSkin { matReplacement = plain, targetBot = bot } } });
         data.skinLibrary.Add(new GameDataManager.BotSkinSet { skinName = "Red", botSkinSet = new[] { new GameDataManager.BotSkin { matReplacement = red, targetBot = bot } } });
         go.SetActive(true);
@@ -75,6 +75,7 @@ public class DataTests : SceneTest {
         data.equipBotSkin("Red");
         Assert.Same(data.weaponLibrary[1].weaponManager, data.GetCurrentWeaponPrefab());
         Assert.Same(red, bot.skinableElements[0].material);
+        Assert.Same(red, Object.Instantiate(bot).skinableElements[0].material);
 
         Object.DestroyImmediate(data.gameObject);
         GameDataManager next = Data();

@@ -65,7 +65,7 @@ public class GazeTests : SceneTest {
     }
 
     [Fact]
-    public void Destructable_RegeneratesAfterAQuietDelay_AndResetsAfterDestruction() {
+    public void Destructable_RegeneratesAfterAQuietDelay_ResetsAfterDestruction_AndTakesTheGazeMessage() {
         Add<AudioManager>("audio");
         Raycaster gaze = Add<Raycaster>("camera");
         ProgressBarManager bar;
@@ -93,6 +93,12 @@ public class GazeTests : SceneTest {
         Host.Run(0.2f);
         Assert.False(button.destroyed);
         Assert.Same(up, button.image.sprite);
+
+        gaze.toggleInput();
+        gaze.messageToSend = "disableBehaviour";
+        Host.Frame();
+        Assert.True(button.destroyed);
+        Assert.Equal(DestructableBehaviour.State.UP, button.currentState);
     }
 
     [Fact]

@@ -148,6 +148,9 @@ public class MenuTests : SceneTest {
         Swipe(swipe, 200, 210, 300, 340);
         Assert.True(swipe.OnPage2);
         swipe.animatorRef.Play(Page1);
+        Swipe(swipe, 495, 500, 506);
+        Assert.True(swipe.OnPage1);
+        swipe.animatorRef.Play(Page1);
         Swipe(swipe, 800, 810, 815, 816);
         Assert.True(swipe.OnPage2);
     }

@@ -84,8 +84,14 @@ public class RoundTests : SceneTest {
         Host.Run(29);
         scene.IncreaseScoreWithMultipliers(10);
         scene.IncreaseScoreWithMultipliers(10);
+        GameCenterManager center = Add<GameCenterManager>("center");
+        center.debugText = Add<UnityEngine.UI.Text>();
+        center.ValidateAuthenticity();
+        DroneController drone = Add<DroneController>();
+        drone.attackDamage = 500;
         float survived = scene.timeElapsed;
-        scene.PlayerIsDead();
+        round.player.damagePlayer(drone);
+        Host.Frame();
         scene.PlayerIsDead();
         Assert.Equal((int)(survived / 6 + 30 / survived), scene.cogsEarnedThisRound);
         Assert.Equal(Animator.StringToHash("fadeOut"), round.hud.blackFade.GetCurrentAnimatorStateInfo(0).shortNameHash);
@@ -101,6 +107,11 @@ public class RoundTests : SceneTest {
         Assert.Equal("MainMenu", Application.loadedLevelName);
         Assert.Equal(scene.cogsEarnedThisRound, PlayerPrefs.GetInt("currency", 0));
         Assert.Equal(60, GameDataManager.INSTANCE.getData().baseScore);
+        Assert.Equal(0f, GameDataManager.INSTANCE.getData().healthRemaining);
+        HighscoreLoader loader = Add<HighscoreLoader>();
+        loader.score1 = Add<UnityEngine.UI.Text>();
+        loader.getHighScores();
+        Assert.Equal("60", loader.score1.text);
     }
 
     [Fact]
@@ -164,7 +175,7 @@ public class RoundTests : SceneTest {
         Host.Frame();
         Assert.Equal(0f, Status(round.hud.playerShields));
         float hurt = Status(round.hud.playerHealth);
-        Assert.True(hurt < 1f);
+        Assert.Equal(0.9f, hurt, 3);
 
         Host.Run(3.5f);
         Assert.Equal(0f, Status(round.hud.playerShields));
@@ -175,7 +186,7 @@ public class RoundTests : SceneTest {
         Host.Frame();
         Assert.Equal(1f, Status(round.hud.playerHealth));
 
-        drone.attackDamage = 500;
+        drone.attackDamage = 110;
         player.damagePlayer(drone);
         Host.Frame();
         Assert.False(round.sceneManager.playerDied);
@@ -226,9 +237,12 @@ public class RoundTests : SceneTest {
         Assert.NotEmpty(drones);
         Assert.All(drones, d => Assert.Contains(wave.southSpawnLocations, p => p.transform == d.transform.parent));
         Assert.True(drones[0].GetComponent<Collider>().enabled);
+        Assert.Contains(drones, d => !d.GetComponent<Collider>().enabled);
 
         round.sceneManager.PlayerIsDead();
         Host.Frame();
+        Assert.All(drones, d => Assert.False(d.GetComponent<Collider>().enabled));
+        Host.Run(10);
         Assert.All(drones, d => Assert.False(d.GetComponent<Collider>().enabled));
 
         traveller.currentHeading = new GeoTraveller.CompHeading { xHead = GeoTraveller.XHeading.WEST };

@@ -6,12 +6,13 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Each test starts from a cleared scene, cleared prefs and the default camera mode.</summary>
+/// <summary>Each test starts from a cleared scene, cleared prefs, the default camera mode and no sign-in.</summary>
 public abstract class SceneTest {
     protected SceneTest() {
         Host.Clear();
         CameraModeManager.cameraMode = CameraModeManager.CameraMode.Swipe;
         CameraModeManager.stereoEffect = -1;
+        typeof(GameCenterManager).GetField("authenticated", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
     }
 
     protected static T Add<T>(string name = "object") where T : Component {

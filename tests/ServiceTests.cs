@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Advertisements;
-using UnityEngine.SocialPlatforms;
 using UnityEngine.UI;
 using Xunit;
 
@@ -17,23 +16,15 @@ public class ServiceTests : SceneTest {
         Assert.True(center.connectedToGC);
         Assert.Equal("Auth Success. Name: " + signedIn, center.debugText.text);
 
-        ILeaderboard board = Social.CreateLeaderboard();
-        board.id = "YOUR_LEADERBOARD_ID";
-        board.LoadScores(ok => { });
-        Assert.Empty(board.scores);
-        Host.Run(2.1f);
-        board.LoadScores(ok => { });
-        Assert.Equal(500, Assert.Single(board.scores).value);
-        center.SaveScore(700);
-        board.LoadScores(ok => { });
-        Assert.Equal(2, board.scores.Length);
-        center.ShowLeaderboard();
-
         HighscoreLoader loader = Add<HighscoreLoader>("highscores");
         Text[] texts = { loader.score1 = Add<Text>(), loader.score2 = Add<Text>(), loader.score3 = Add<Text>(), loader.score4 = Add<Text>(), loader.score5 = Add<Text>() };
-        foreach (long score in new long[] { 300, 900, 100, 500, 700, 800 }) {
-            Social.ReportScore(score, "grp.02102016", ok => { });
+        loader.getHighScores();
+        Assert.NotEqual("500", texts[0].text);
+        Host.Run(2.1f);
+        foreach (long score in new long[] { 300, 900, 100, 700, 800 }) {
+            center.SaveScore(score);
         }
+        center.ShowLeaderboard();
         loader.getHighScores();
         Assert.Equal(new[] { "900", "800", "700", "500", "300" }, System.Array.ConvertAll(texts, t => t.text));
     }

@@ -75,7 +75,7 @@ namespace UnityEngine {
     }
 
     public class Renderer : Component {
-        Material assigned;
+        [SerializeField] Material assigned;
         public bool enabled = true;
         public int lightmapIndex = -1;
         public Vector4 lightmapScaleOffset = new Vector4(1, 1, 0, 0);

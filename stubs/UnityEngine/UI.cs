@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine.UI {
     public class Graphic : MonoBehaviour {
-        Material assigned;
+        [SerializeField] Material assigned;
         public Color color = Color.white;
         public Material material { get { return assigned ?? (assigned = new Material()); } set { assigned = value; } }
         public RectTransform rectTransform { get { return (RectTransform)transform; } }
