@@ -150,7 +150,6 @@ public class MenuTests : SceneTest {
         swipe.animatorRef.Play(Page1);
         Swipe(swipe, 495, 500, 506);
         Assert.True(swipe.OnPage1);
-        swipe.animatorRef.Play(Page1);
         Swipe(swipe, 800, 810, 815, 816);
         Assert.True(swipe.OnPage2);
     }

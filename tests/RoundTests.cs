@@ -86,7 +86,6 @@ public class RoundTests : SceneTest {
         scene.IncreaseScoreWithMultipliers(10);
         GameCenterManager center = Add<GameCenterManager>("center");
         center.debugText = Add<UnityEngine.UI.Text>();
-        center.ValidateAuthenticity();
         DroneController drone = Add<DroneController>();
         drone.attackDamage = 500;
         float survived = scene.timeElapsed;
