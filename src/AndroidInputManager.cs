@@ -33,10 +33,10 @@ public class AndroidInputManager : MonoBehaviour {
 
         pauseMenu.SetActive(!currentState);
 
-        // Escape is ignored for 10 frames after each toggle.
+        // Escape is ignored for 10 frames after each toggle, and until it is released.
         int tmpFrameCount = 10;
 
-        while(tmpFrameCount > 0)
+        while(tmpFrameCount > 0 || Input.GetKey(KeyCode.Escape))
         {
             tmpFrameCount--;
             yield return new WaitForEndOfFrame();

@@ -115,6 +115,8 @@ public class DroneGroup{
         // spawn point index stays in range.
         calculatedSpawnCount = UnityEngine.Random.Range(castMinSpawn,relevantSpawnLocations.Length);
         droneDeathCounter = calculatedSpawnCount;
+        droneSpawnList.Clear();
+        droneControllers.Clear();
 
         //determine which prefabs will be used to populate the drone attack wave.
         //append prefabs first so as to get appropriate distribution
@@ -155,13 +157,12 @@ public class DroneGroup{
         // 0.1 = 0.4, floored at 0.01.
         float percentWait = 0.5f - attackPercent * ( SceneManager.instance.difficultyLevel * 0.1f );
         percentWait = percentWait < 0.01f ? 0.01f : percentWait ;
-        // Integer division in the last factor makes it 1 for more than 3 drones and 0 for 3 or
-        // fewer.
-        float attackWaitTime = ((nodeWait * percentWait)/calculatedSpawnCount) * ( calculatedSpawnCount / (calculatedSpawnCount > 3? calculatedSpawnCount : 3));
+        // The last factor shares the wait among at least 3 slots, so small waves are spread too.
+        float attackWaitTime = ((nodeWait * percentWait)/calculatedSpawnCount) * ( calculatedSpawnCount / (float)(calculatedSpawnCount > 3? calculatedSpawnCount : 3));
         
         Debug.Log( attackWaitTime + " waitTime: "+ nodeWait + " percentWait " + percentWait + " calcCount: " + calculatedSpawnCount  ) ;
         //we have a general idea for the threshold of time the player should take to kill all the drones, so now let's distribute it.
-        estimatedTTC += nodeWait * percentWait;
+        estimatedTTC = nodeWait * percentWait;
         for(int index = 0; index < droneControllers.Count ; index ++){
             //incapacitate childen
             for( int _childCount = 0 ; _childCount < droneControllers[index].rootElements.Length ; _childCount ++){

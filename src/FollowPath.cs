@@ -116,8 +116,8 @@ public class FollowPath : MonoBehaviour {
     public Vector3 getNextPoint()
     {
         isMoving = true;
-        // Stepping past the end wraps to 0 when looping; otherwise it stays on the last node, and
-        // isMoving stays true.
+        // Stepping past the end wraps to 0 when looping; otherwise it stays on the last node and
+        // clears isMoving.
         currentPoint++;
 
         if (currentPoint < path.Length)
@@ -132,6 +132,7 @@ public class FollowPath : MonoBehaviour {
                 return path[currentPoint].transform.position;
             }
 
+            isMoving = false;
             currentPoint = path.Length - 1;
             return path[currentPoint].transform.position;
         }
@@ -164,9 +165,8 @@ public class FollowPath : MonoBehaviour {
 
         set
         {
-            // The modulus uses path.Length - 1, so with 5 nodes an index of 4 becomes 0; a path
-            // with one node divides by zero.
-            currentPoint = value % (path.Length - 1);
+            // Indexes past the end wrap around, so with 5 nodes an index of 5 becomes 0.
+            currentPoint = value % path.Length;
         }
     }
 }

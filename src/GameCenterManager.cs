@@ -85,12 +85,14 @@ public class GameCenterManager : MonoBehaviour {
 	
 	/// To prevent potentially dropped score messages, if a user is trying to connect with an overly-long wait.
 	void delayedSend(){
-		// Authenticate reports back through a callback, so connectedToGC usually still holds the
-		// previous result here; the retry sends only if an earlier sign-in had already succeeded,
-		// and is otherwise dropped.
-		if(EnsureAuthenticity()){
-			Social.ReportScore(scoreToRetry,LEADERBOARD_METRO_HIGH_ID,PostScoreSubmit);
-		}
+		// Authenticate reports back through a callback, so the retry sends from there once the
+		// sign-in has succeeded.
+		Social.localUser.Authenticate(succeded => {
+			PostAuthenticate(succeded);
+			if(succeded){
+				Social.ReportScore(scoreToRetry,LEADERBOARD_METRO_HIGH_ID,PostScoreSubmit);
+			}
+		});
 	}
 	
 	///Allows us to access the native leaderboard UI.  Sweet-sweet popular kids.

@@ -158,17 +158,17 @@ public class GameDataManager : MonoBehaviour {
 		if (INSTANCE == null) {
 			GAMEDATA_INST = gameObject;
 			INSTANCE = this;
-            // A later copy skips this block but still runs the loads below against the first
-            // instance's data, filling its own dictionaries.
             makeInstance();
 
+        } else if (INSTANCE != this) {
+            // A later copy removes itself and leaves the first instance's data as it is.
+            Destroy(this);
+            return;
         }
 
         loadSavedUnlockWeapons(INSTANCE.savedData.unlockedWeapons); //Overrite the data with whats in the save 
         loadSavedUnlockSkins(INSTANCE.savedData.unlockedBotSkins);
         loadSavedCurrency();
-        // DontDestroyOnLoad is applied to every copy, including later ones that are not INSTANCE,
-        // so those stay loaded too.
         DontDestroyOnLoad(this); //Tell Unity to not destroy the GameData object on level load.  This way we can always call INSTANCE
     }
     #endregion
@@ -235,8 +235,10 @@ public class GameDataManager : MonoBehaviour {
 
     public int addCogs(int amount) {
         if (amount < 0) {
-            // A negative amount is routed to removeCogs and is therefore not saved here.
-            return removeCogs(amount); //Pass off if someone is paying people to play the game
+            // A negative amount is routed to removeCogs, then saved like any other change.
+            removeCogs(amount); //Pass off if someone is paying people to play the game
+            saveCogs();
+            return INSTANCE.savedData.currency;
         }
         INSTANCE.savedData.currency += amount;
         saveCogs();

@@ -69,8 +69,7 @@ public class HUDManager: MonoBehaviour  {
 		playerShields.SetFloat("_StatusPercent", 1f-shields);
 		playerHealth.SetFloat("_StatusPercent", 1f-health);
 
-		// Overlay transparency follows health; the damageOverlay argument is not used.
-		damageGUI.SetFloat("_Transparency",health);
+		damageGUI.SetFloat("_Transparency",damageOverlay);
 	}
 
 	public void SetPlayerHUDColor(bool inDanger) {
@@ -172,10 +171,8 @@ public class HUDManager: MonoBehaviour  {
             for(int y = 0; y < tmpInt+1; y++) { //Cycle up from 0 to the targetNumber at place x
                 for (int z = 0; z < displayTexts.Length; z++) { //One of these for each type of textDisplay
                     displayTexts[z].text = y.ToString() + displayText;
-                    // Waiting inside the z loop makes each frame update only one display, so with
-                    // more displays the count runs proportionally slower.
-                    yield return new WaitForEndOfFrame();
                 }
+                yield return new WaitForEndOfFrame();
             }
             displayText = tmpString + displayText; //Concatenate on the next character
         }

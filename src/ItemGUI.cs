@@ -67,6 +67,11 @@ public class ItemGUI : MonoBehaviour {
     }
 
     void purchaseItem(){
+        // Cog packages are bought with money through the cog window, never with cogs.
+        if(itemType == GameDataManager.ItemEntry.ItemType.COGS){
+            showCogWindow();
+            return;
+        }
         string[] idInfo = itemIdentifier.Split('_');
         // The price text must parse as an integer, otherwise int.Parse throws.
         if( GameDataManager.INSTANCE.validateTransaction( int.Parse(itemData.value) ) ){

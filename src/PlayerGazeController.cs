@@ -18,8 +18,7 @@ public class PlayerGazeController : MonoBehaviour {
 
     void Update () {
 		Debug.DrawRay(transform.position, transform.TransformDirection(Vector3.forward) * 100);
-		if (Physics.Raycast(transform.position, transform.TransformDirection(Vector3.forward), out hit, 1000)) {
-			if (hit.transform.CompareTag("enemy")) {
+		if (Physics.Raycast(transform.position, transform.TransformDirection(Vector3.forward), out hit, 1000) && hit.transform.CompareTag("enemy")) {
                 if (!laserHasFired)
                 {
                     // The warm-up sound plays once per lock-on and only re-arms after the gaze
@@ -53,13 +52,12 @@ public class PlayerGazeController : MonoBehaviour {
 				beamLength = (int)Vector3.Distance(transform.position, hit.transform.position);
 			}
 			else {
-				// A miss on every collider keeps the last beamLength, so the beam stays as it was.
+				// Off an enemy, or with nothing in sight, the beam hides and the laser stops.
 				beamLength = 0;
                 laserHasFired = false;
                 laserWarmup_AS.Stop();
                 laserLoop_AS.Stop();
             }
-		}
 
 		if(spawnedProjectile) {
 			projectileInstance.GetComponent<F3DBeam>().MaxBeamLength = beamLength;

@@ -188,9 +188,9 @@ public class SceneManager : MonoBehaviour {
         // 1.5.
         fixedTime = ((timeElapsed / 60) % difficultyCurve.keys[difficultyCurve.length - 1].time);
 
-        // Exact float equality, so this only fires when the sum lands precisely on a multiple of
-        // 30.
-        if (((Time.time - timeElapsed) + (newTimeThingy * 30)) % 30 == 0) {
+        // Fires on the frame the sum reaches a multiple of 30: exactly, or by wrapping past one
+        // since the previous frame.
+        if (((Time.time - timeElapsed) + (newTimeThingy * 30)) % 30 == 0 || ((Time.time - timeElapsed) + (fixedTime / difficultyCurve.keys[difficultyCurve.length - 1].time * 30)) % 30 < ((Time.time - timeElapsed) + (newTimeThingy * 30)) % 30) {
             shouldSpawnHealth = true;
         }
 
@@ -263,9 +263,8 @@ public class SceneManager : MonoBehaviour {
     }
 
     private void calculateMultiplier() {
-        // Stops the pulse by name on this component, while the pulse is started on hudManager
-        // below.
-        StopCoroutine("pulseMultiplierText");
+        // Stops the running pulse on hudManager before a new one is started below.
+        hudManager.StopAllCoroutines();
         // Tiers: 1-5 x1, 6-11 x2, 12-19 x4, 20-29 x8, 30-44 x16, exactly 45 x32. Above 45 the
         // default branch keeps x32, since nothing is changed.
         switch (killCount) {

@@ -47,18 +47,24 @@ public class DataTests : SceneTest {
         data.getCogCount(text);
         Assert.Equal("3", text.text);
 
+        data.removeCogs(1);
+        Add<GameDataManager>("scene data");
+        Host.Frame();
+        Assert.Equal(2, data.checkCurrency());
+        Assert.Single(Object.FindObjectsOfType<GameDataManager>());
+
         data.saveGameData(120, 4, 30f, 0f);
         Assert.Contains("Base Score: 120 Targets Eliminated: 4", Log(data.debugData));
         Assert.Equal(4, data.getData().targetsEliminated);
     }
 
     [Fact]
-    public void Cogs_NegativeAmountsAreTakenAndNotSaved_ExactBalanceIsEnough() {
+    public void Cogs_NegativeAmountsAreTaken_RemoveCogsSavesNothing_ExactBalanceIsEnough() {
         GameDataManager data = GameDataManager.makeInstance();
         data.addCogs(10);
         Assert.Equal(7, data.addCogs(-3));
         Assert.Equal(4, data.removeCogs(-3));
-        Assert.Equal(10, PlayerPrefs.GetInt("currency", 0));
+        Assert.Equal(7, PlayerPrefs.GetInt("currency", 0));
         Assert.True(data.validateTransaction(4));
         Assert.False(data.validateTransaction(5));
     }
@@ -124,5 +130,12 @@ public class DataTests : SceneTest {
         standard.performContextualBehaviour();
         Assert.Equal("EQUIPPED", standard.value.text);
         Assert.Equal("default", data.getData().equippedWeapon);
+
+        data.cogPackageLibrary.Add(new GameDataManager.CogPackage { packageName = "Crate" });
+        data.PopulateItemCatalog();
+        data.SearchItemCatalog("COGPACKAGE_Crate").value = "5";
+        Item("COGPACKAGE_Crate").performContextualBehaviour();
+        Assert.False(data.ContainsBotSkin("Crate"));
+        Assert.Equal(10, data.checkCurrency());
     }
 }

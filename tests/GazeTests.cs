@@ -130,6 +130,14 @@ public class GazeTests : SceneTest {
         Assert.Equal(10, beam.MaxBeamLength);
         Assert.True(beam.gameObject.activeSelf);
 
+        enemy.SetActive(false);
+        Host.Frame();
+        Assert.False(beam.gameObject.activeSelf);
+        Assert.False(gaze.laserLoop_AS.isPlaying);
+        enemy.SetActive(true);
+        Host.Frame();
+        Assert.True(beam.gameObject.activeSelf);
+
         Add<Collider>("wall").transform.position = new Vector3(0, 0, 3);
         Host.Frame();
         Assert.False(beam.gameObject.activeSelf);

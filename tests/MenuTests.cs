@@ -212,7 +212,7 @@ public class MenuTests : SceneTest {
         int toggles = 0;
         input.OnPauseToggle.AddListener(() => toggles++);
         Input.keys.Add(KeyCode.Escape);
-        Host.Run(5 / 60f);
+        Host.Run(20 / 60f);
         Input.keys.Clear();
         Assert.Equal(1, toggles);
         Assert.Equal(0, Time.timeScale);

@@ -121,8 +121,8 @@ public class MiscTests : SceneTest {
         follow.getNextPoint();
         Assert.Equal(2, follow.getNextPoint().x);
         Assert.True(follow.reachedEndPoint());
-        follow.currentPointIndex = 2;
-        Assert.True(follow.reachedStartPoint());
+        follow.currentPointIndex = 5;
+        Assert.True(follow.reachedEndPoint());
     }
 
     [Fact]

@@ -25,7 +25,9 @@ public class RoundTests : SceneTest {
         Assert.Equal("50", round.hud.playerScoreTexts[0].text);
         Assert.Equal("1", round.hud.killCounters[0].text);
 
+        Assert.False(scene.shouldSpawnHealth);
         Host.Run(15);
+        Assert.True(scene.shouldSpawnHealth);
         Assert.Equal(2, scene.difficultyLevel);
         Assert.Equal("2", scene.difficultyDebug.text);
 
@@ -129,10 +131,10 @@ public class RoundTests : SceneTest {
     public void J6_HUD() {
         RoundScene round = Round();
         HUDManager hud = round.hud;
-        hud.SetPlayerHUDStats(0.25f, 0.5f, 0);
+        hud.SetPlayerHUDStats(0.25f, 0.5f, 0.8f);
         Assert.Equal(0.75f, Status(hud.playerShields));
         Assert.Equal(0.5f, Status(hud.playerHealth));
-        Assert.Equal(0.5f, hud.damageGUI.GetFloat("_Transparency"));
+        Assert.Equal(0.8f, hud.damageGUI.GetFloat("_Transparency"));
         hud.SetPlayerHUDColor(true);
         Assert.Equal(Color.red, hud.hud.GetColor("_Color"));
         Assert.True(hud.dangerWarning.activeSelf);
@@ -252,5 +254,38 @@ public class RoundTests : SceneTest {
         Host.Run(0.2f);
         Assert.True(complete);
         Assert.Equal(0, traveller.globalSpeed);
+    }
+
+    [Fact]
+    public void Wave_EachEncounterStartsAfresh_AndSmallWavesAreSpread() {
+        RoundScene round = Round();
+        DroneAttackGroupManager wave = round.waves[0];
+        GameObject red = Host.Prefab(Object.Instantiate(round.dronePrefab));
+        red.name = "Red";
+        wave.dronePrefabs = new[] { new DroneGroup { drone = round.dronePrefab }, new DroneGroup { drone = red, spawnWeight = 50 } };
+        wave.northSpawnLocations = wave.northSpawnLocations.Take(2).ToArray();
+        wave.westSpawnLocations = wave.westSpawnLocations.Take(3).ToArray();
+        GeoTraveller traveller = round.traveller;
+        traveller.currentHeading = new GeoTraveller.CompHeading { zHead = GeoTraveller.ZHeading.NORTH };
+        wave.spawnAttackers(traveller);
+        wave.droneDied(10);
+
+        traveller.currentHeading = new GeoTraveller.CompHeading { xHead = GeoTraveller.XHeading.WEST };
+        wave.minimumSpawn = 2;
+        string[] estimates = new string[2];
+        for (int encounter = 0; encounter < 2; encounter++) {
+            wave.spawnAttackers(traveller);
+            Host.Frame();
+            DroneController[] drones = wave.westSpawnLocations.Select(p => p.GetComponentInChildren<DroneController>()).Where(d => d != null).ToArray();
+            Assert.Equal(new[] { "Red(Clone)", "Drone(Clone)" }, drones.Select(d => d.name));
+            Assert.True(drones[0].GetComponent<Collider>().enabled);
+            Assert.False(drones[1].GetComponent<Collider>().enabled);
+            foreach (DroneController drone in drones) {
+                wave.droneDied(10);
+                Object.DestroyImmediate(drone.gameObject);
+            }
+            estimates[encounter] = round.sceneManager.expectedTime.text;
+        }
+        Assert.Equal(float.Parse(estimates[0]), float.Parse(estimates[1]), 1);
     }
 }
