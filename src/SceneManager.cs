@@ -190,7 +190,8 @@ public class SceneManager : MonoBehaviour {
 
         // Fires on the frame the sum reaches a multiple of 30: exactly, or by wrapping past one
         // since the previous frame.
-        if (((Time.time - timeElapsed) + (newTimeThingy * 30)) % 30 == 0 || ((Time.time - timeElapsed) + (fixedTime / difficultyCurve.keys[difficultyCurve.length - 1].time * 30)) % 30 < ((Time.time - timeElapsed) + (newTimeThingy * 30)) % 30) {
+        float lastSum = ((Time.time - timeElapsed) + (newTimeThingy * 30)) % 30;
+        if (lastSum == 0 || ((Time.time - timeElapsed) + (fixedTime / difficultyCurve.keys[difficultyCurve.length - 1].time * 30)) % 30 < lastSum) {
             shouldSpawnHealth = true;
         }
 
