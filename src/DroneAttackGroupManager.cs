@@ -165,8 +165,8 @@ public class DroneGroup{
         estimatedTTC = nodeWait * percentWait;
         for(int index = 0; index < droneControllers.Count ; index ++){
             //incapacitate childen
-            for( int _childCount = 0 ; _childCount < droneControllers[index].rootElements.Length ; _childCount ++){
-                droneControllers[index].rootElements[_childCount].SetActive(false);
+            for( int childIndex = 0 ; childIndex < droneControllers[index].rootElements.Length ; childIndex ++){
+                droneControllers[index].rootElements[childIndex].SetActive(false);
                 droneControllers[index].gameObject.GetComponent<Collider>().enabled = false;
             }
             //modify attack speed and damage based on difficulty and difficulty level.

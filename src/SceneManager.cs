@@ -183,14 +183,14 @@ public class SceneManager : MonoBehaviour {
         timeElapsed = Time.time - startTime;
         // Computed from the previous frame's fixedTime, before it is updated below, so it lags by
         // one frame.
-        float newTimeThingy = fixedTime / difficultyCurve.keys[difficultyCurve.length - 1].time;
+        float cycleFraction = fixedTime / difficultyCurve.keys[difficultyCurve.length - 1].time;
         // Minutes elapsed wrapped into one curve cycle. With a 3 minute curve, 7.5 minutes gives
         // 1.5.
         fixedTime = ((timeElapsed / 60) % difficultyCurve.keys[difficultyCurve.length - 1].time);
 
         // Fires on the frame the sum reaches a multiple of 30: exactly, or by wrapping past one
         // since the previous frame.
-        float lastSum = ((Time.time - timeElapsed) + (newTimeThingy * 30)) % 30;
+        float lastSum = ((Time.time - timeElapsed) + (cycleFraction * 30)) % 30;
         if (lastSum == 0 || ((Time.time - timeElapsed) + (fixedTime / difficultyCurve.keys[difficultyCurve.length - 1].time * 30)) % 30 < lastSum) {
             shouldSpawnHealth = true;
         }
@@ -227,10 +227,10 @@ public class SceneManager : MonoBehaviour {
         player.playerTraveller.globalSpeed += 0.85f;
 
         //And increase incoming damage
-        float newTimeThingy = fixedTime / difficultyCurve.keys[difficultyCurve.length - 1].time;
+        float cycleFraction = fixedTime / difficultyCurve.keys[difficultyCurve.length - 1].time;
         // Damage multiplier is 1 plus the fraction of the current cycle plus one per completed
         // cycle. Halfway through the second cycle: 1 + 0.5 + 1 = 2.5.
-        player.setPlayerDamageMult(1 + (newTimeThingy + (difficultyLevel - 1)));
+        player.setPlayerDamageMult(1 + (cycleFraction + (difficultyLevel - 1)));
 
         average.text = averagePlayerSkill.ToString();
         recent.text = evaluatedTTC.ToString();
