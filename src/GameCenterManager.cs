@@ -111,9 +111,8 @@ public class GameCenterManager : MonoBehaviour {
 		// Asynchronous: the return value is the state before this request completes, not its
 		// result.
 		Social.localUser.Authenticate(PostAuthenticate);
-		bool tmpBool = connectedToGC;
 		Debug.Log("User is authenticated: " + connectedToGC.ToString());
-		return tmpBool;
+		return connectedToGC;
 	}
 
 	/// Checks to see the score was submitted successfully.  Since this function can be pinged from any number of sources, it must be a unique function

@@ -29,7 +29,7 @@ public class ItemBehaviours : MonoBehaviour {
     }
 
     public void SpawnItem(GameObject item){
-        GameObject copy = (GameObject)Instantiate(item, transform.position, transform.rotation);
+        Instantiate(item, transform.position, transform.rotation);
     }
 
     public void SpawnItemAtLocation(GameObject item){

@@ -48,8 +48,7 @@ public class LightmapContainer : MonoBehaviour {
 	{
 		// Scale is multiplied by the rect size, but the offset is replaced by the rect position.
 		// For example, scale 0.5 with width 0.25 gives 0.125.
-		Vector4 tempOffsets = new Vector4(this.GetComponent<Renderer>().lightmapScaleOffset.x*offset.width,this.GetComponent<Renderer>().lightmapScaleOffset.y*offset.height,offset.x,offset.y);
-		this.GetComponent<Renderer>().lightmapScaleOffset = tempOffsets;
+		this.GetComponent<Renderer>().lightmapScaleOffset = new Vector4(this.GetComponent<Renderer>().lightmapScaleOffset.x*offset.width,this.GetComponent<Renderer>().lightmapScaleOffset.y*offset.height,offset.x,offset.y);
 		this.GetComponent<Renderer>().lightmapIndex = 0;
 	}
 }

@@ -50,8 +50,7 @@ public class TextureContainer : MonoBehaviour {
 		MeshFilter m = (MeshFilter)this.gameObject.GetComponent(typeof(MeshFilter));
 		// This works on a copy of the shared mesh, so the asset stays unchanged and each call
 		// starts from its uv2 rather than from a previous result.
-		Mesh tempMesh = Object.Instantiate<Mesh>(m.sharedMesh);
-		meshReference = tempMesh;
+		meshReference = Object.Instantiate<Mesh>(m.sharedMesh);
 		Vector2[] newUVs = new Vector2[meshReference.uv2.Length];
 		// Scale first, then shift. For example, uv (0.5, 0.5) with rect (0.5, 0, 0.5, 0.5) becomes
 		// (0.75, 0.25).

@@ -139,8 +139,7 @@ public class WeaponManager : MonoBehaviour {
 
 	GameObject SpawnWeaponGFX(Vector3 spawnPosition, Quaternion spawnRotation)
 	{
-		GameObject obj = Instantiate(weaponGFX, spawnPosition, spawnRotation) as GameObject;
-		return obj;
+		return Instantiate(weaponGFX, spawnPosition, spawnRotation) as GameObject;
 	}
 
 	public void ActivateAfterCharge(float chargeTime) {
