@@ -128,14 +128,14 @@ public class ItemGUI : MonoBehaviour {
         switch(currentState){
             case EquipState.EQUIPPED:
             value.text = "EQUIPPED";
-            monetarySymbol.color = new Color(0,0,0,0);
+            monetarySymbol.color = Color.clear;
             for(int index = 0 ; index < renderRefs.Length ; index ++){
                 renderRefs[index].material = equippedMaterial;
             }
             break;
             case EquipState.UNLOCKED:
             value.text = "EQUIP";
-            monetarySymbol.color = new Color(0,0,0,0);
+            monetarySymbol.color = Color.clear;
             // Resets the gaze object so a locked or owned item can be activated again; an equipped
             // one stays pushed.
             gameObject.GetComponent<DestructableBehaviour>().Reset();
@@ -145,7 +145,7 @@ public class ItemGUI : MonoBehaviour {
             break;
             default:
             value.text = itemData.value+"    ";
-            monetarySymbol.color = new Color(1,1,1,1);
+            monetarySymbol.color = Color.white;
             gameObject.GetComponent<DestructableBehaviour>().Reset();
             for(int index = 0 ; index < renderRefs.Length ; index ++){
                 renderRefs[index].material = lockedMaterial;

@@ -9,7 +9,7 @@ public class SpawnPositionHelper : MonoBehaviour {
     public Mesh debugMesh;
     public Color colorChoice = Color.green;
     public Vector3 scale = new Vector3(100,100,100);
-    public Vector3 positionFromCenter = new Vector3(0,0,0);
+    public Vector3 positionFromCenter = Vector3.zero;
 
     void OnDrawGizmos(){
         Gizmos.color = colorChoice;
